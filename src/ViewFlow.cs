@@ -57,7 +57,7 @@ public class ViewFlow : FrameLayout
 
     public interface ViewSwitchListener
     {
-        void onSwitched(View view, int position);
+        void onSwitched(Android.Views.View view, int position);
     }
     PageLayout pageLayout;
     public ViewFlow(Context context, PageLayout view) : base(context)
@@ -433,7 +433,7 @@ public class ViewFlow : FrameLayout
         position = Math.Min(position, ChildCount - 1);
         if (position < 0)
             return;
-        View view = GetChildAt(position);
+        Android.Views.View view = GetChildAt(position);
         this.position = position;
         setVisibleView(this.position, true);
         RequestLayout();

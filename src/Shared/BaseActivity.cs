@@ -82,6 +82,7 @@ namespace Shared
                     Common.HideVirtualButtons(this);
                 }
                 Shared.Application.Activity = this;
+                Com.Renveto.ON.CommonList.ICommons = this;
                 if (Shared.Application.IsPad) RequestedOrientation = ScreenOrientation.Landscape;
                 base.OnCreate(savedInstanceState);
                 if (IsHideVirualButtons)
@@ -582,7 +583,7 @@ namespace Shared
                 // Any name without these extensions is treated as a folder and recursed into.
                 if (name2.EndsWith(".txt") || name2.EndsWith(".png") || name2.EndsWith(".jpg"))
                 {
-                    Stream str = null;
+                    System.IO.Stream str = null;
                     try
                     {
                         // Files at the asset root are never copied; only files inside subfolders

@@ -1,7 +1,6 @@
 using System;
 using Android.Views;
 using Android.Widget;
-using Java.Nio;
 using Android.Graphics;
 
 namespace Shared

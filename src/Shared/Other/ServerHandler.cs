@@ -103,6 +103,10 @@ namespace Shared.Other
             
 
         private   void sendTasker(String taskName){
+            Intent intent=new Intent("net.dinglisch.android.tasker.ACTION_TASK");
+            intent.PutExtra("task_name", taskName);
+            context.SendBroadcast(intent);
+            send("Sent task: "+taskName);
         }
 
         private  void listTaskerTasks(){
