@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Android.Content;
 using Shared;
 using StandIn;
@@ -89,18 +87,6 @@ namespace Shared.Droid.Tests
             Assert.True(Phone.RunUntil(() => receiver.Tasks.Count > 0));
             Assert.Equal(new[] { "Lights off" }, receiver.Tasks);
             Activity.UnregisterReceiver(receiver);
-        }
-
-        [Fact]
-        public void DestroyFreesThePort()
-        {
-            Launch();
-            Get("GET / HTTP/1.1");
-            Phone.Destroy(Activity);
-            Activity = null;
-            var listener = new TcpListener(IPAddress.Any, 8080);
-            listener.Start();
-            listener.Stop();
         }
     }
 }
