@@ -444,13 +444,15 @@ namespace Android.Views
             e.Copy(ScrollX - child.Left - child.TranslationX, ScrollY - child.Top - child.TranslationY, action);
 
         internal IReadOnlyList<View> Children => children;
+        /// <summary>Whether the children are as tall as their content, whatever their layout params say.</summary>
+        internal virtual bool ChildrenTakeContentHeight => false;
 
         internal override (int Width, int Height) MeasureContent(int width, int height)
         {
             int w = 0, h = 0;
             foreach (var child in children)
             {
-                child.Measure(width, height);
+                child.Measure(width, height, ChildrenTakeContentHeight);
                 var lp = child.LayoutParameters as MarginLayoutParams;
                 w = Math.Max(w, child.MeasuredWidth + (lp?.LeftMargin ?? 0) + (lp?.RightMargin ?? 0));
                 h = Math.Max(h, child.MeasuredHeight + (lp?.TopMargin ?? 0) + (lp?.BottomMargin ?? 0));
@@ -593,11 +595,7 @@ namespace Android.Widget
 
         int MaxScrollY => ChildCount == 0 ? 0 : Math.Max(0, GetChildAt(0).Height - Height);
 
-        internal override (int Width, int Height) MeasureContent(int width, int height)
-        {
-            foreach (var child in Children) child.Measure(width, height, true);
-            return base.MeasureContent(width, height);
-        }
+        internal override bool ChildrenTakeContentHeight => true;
 
         internal override void OnLayoutChildren()
         {
