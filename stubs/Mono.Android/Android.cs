@@ -219,7 +219,7 @@ namespace Android.Content.PM
 {
     public enum Permission { Denied = -1, Granted = 0 }
 
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
+    public enum ScreenOrientation { Unspecified = -1, Landscape = 0 }
 
     public class ApplicationInfo : Java.Lang.Object
     {
@@ -294,7 +294,7 @@ namespace Android.App
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ServiceAttribute : Attribute { }
 
-    public enum Result { Canceled = 0, FirstUser = 1, Ok = -1 }
+    public enum Result { Canceled = 0, Ok = -1 }
 
     public enum Importance { Foreground = 100, Background = 400 }
 
@@ -395,7 +395,7 @@ namespace Android.App
 
 namespace Android.OS
 {
-    public enum BuildVersionCodes { Gingerbread = 9, M = 23, P = 28 }
+    public enum BuildVersionCodes { }
 
     public static class Build
     {
@@ -505,7 +505,7 @@ namespace Android.Net
 
     public class NetworkInfo : Java.Lang.Object, IParcelable
     {
-        public enum State { Connecting, Connected, Suspended, Disconnecting, Disconnected, Unknown }
+        public enum State { Connected = 1, Disconnected = 4 }
 
         readonly State state;
         public NetworkInfo(ConnectivityType type, bool connected)
@@ -526,12 +526,12 @@ namespace Android.Net
 
 namespace Android.Net.Wifi
 {
-    public enum AuthAlgorithmType { Open = 0, Shared = 1, Leap = 2 }
-    public enum GroupCipherType { Wep40 = 0, Wep104 = 1, Tkip = 2, Ccmp = 3 }
-    public enum KeyManagementType { None = 0, WpaPsk = 1, WpaEap = 2, Ieee8021x = 3 }
-    public enum PairwiseCipherType { None = 0, Tkip = 1, Ccmp = 2 }
+    public enum AuthAlgorithmType { Open = 0 }
+    public enum GroupCipherType { Tkip = 2, Ccmp = 3 }
+    public enum KeyManagementType { WpaPsk = 1 }
+    public enum PairwiseCipherType { Tkip = 1, Ccmp = 2 }
     public enum ProtocolType { Wpa = 0, Rsn = 1 }
-    public enum WifiStatus { Current = 0, Disabled = 1, Enabled = 2 }
+    public enum WifiStatus { Disabled = 1, Enabled = 2 }
 
     public class WifiConfiguration : Java.Lang.Object
     {
@@ -606,7 +606,7 @@ namespace Android.Net.Wifi
 
 namespace Android.Locations
 {
-    public enum Availability { OutOfService = 0, TemporarilyUnavailable = 1, Available = 2 }
+    public enum Availability { }
 
     public class Location : Java.Lang.Object
     {

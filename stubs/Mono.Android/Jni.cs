@@ -258,28 +258,13 @@ namespace Java.Interop
     [StructLayout(LayoutKind.Explicit)]
     public struct JniArgumentValue
     {
-        [FieldOffset(0)] bool z;
         [FieldOffset(0)] int i;
-        [FieldOffset(0)] long j;
-        [FieldOffset(0)] double d;
         [FieldOffset(0)] IntPtr l;
-        public JniArgumentValue(bool value) : this() { z = value; }
         public JniArgumentValue(int value) : this() { i = value; }
-        public JniArgumentValue(long value) : this() { j = value; }
-        public JniArgumentValue(double value) : this() { d = value; }
         public JniArgumentValue(IntPtr value) : this() { l = value; }
 
-        internal object Read(char kind)
-        {
-            switch (kind)
-            {
-                case 'Z': return z;
-                case 'I': return i;
-                case 'J': return j;
-                case 'D': return d;
-                default: return JNIEnv.Resolve(l);
-            }
-        }
+        /// <summary>The Java value: an int for kind I, else the object that the handle names.</summary>
+        internal object Read(char kind) => kind == 'I' ? i : JNIEnv.Resolve(l);
     }
 
     public class JniType
@@ -338,21 +323,16 @@ namespace Java.Interop
             }
         }
 
-        /// <summary>The kinds of a JNI signature's arguments: Z, I, J, D, or L for any object or array.</summary>
+        /// <summary>The kinds of a JNI signature's arguments: the primitive's letter, or L for any object or array.</summary>
         internal static List<char> ArgumentKinds(string signature)
         {
             var kinds = new List<char>();
             for (int p = 1; signature[p] != ')'; p++)
             {
-                char c = signature[p];
-                if (c == '[')
-                {
-                    while (signature[p] == '[') p++;
-                    if (signature[p] == 'L') p = signature.IndexOf(';', p);
-                    kinds.Add('L');
-                }
-                else if (c == 'L') { p = signature.IndexOf(';', p); kinds.Add('L'); }
-                else kinds.Add(c == 'F' ? 'D' : c == 'B' || c == 'C' || c == 'S' ? 'I' : c);
+                int start = p;
+                while (signature[p] == '[') p++;
+                if (signature[p] == 'L') p = signature.IndexOf(';', p);
+                kinds.Add(p == start ? signature[p] : 'L');
             }
             return kinds;
         }

@@ -23,6 +23,7 @@ namespace Shared.Droid.Tests
         {
             var device = Path.Combine(Path.GetTempPath(), "shared-droid-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("ANDROID_DEVICE_DIR", device);
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(device, true);
             // The media store is read once per process, at the first request: the tracks are there before.
             Directory.CreateDirectory(Path.Combine(Phone.ExternalStorage, "Music"));
             File.WriteAllBytes(Path.Combine(Phone.ExternalStorage, "Music", "Song One.mp3"), Encoding.ASCII.GetBytes("ID3 first track"));
