@@ -434,7 +434,6 @@ namespace Android.Views
                 touchTarget = null;
                 handled = true;
             }
-            else if (e.Action == MotionEventActions.Down) handled = true;
             else handled = touchTarget.DispatchTouchEvent(ToChild(e, touchTarget, e.Action));
             if (e.Action == MotionEventActions.Up || e.Action == MotionEventActions.Cancel) touchTarget = null;
             return handled;
