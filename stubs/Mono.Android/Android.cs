@@ -514,7 +514,7 @@ namespace Android.Net
             state = connected ? State.Connected : State.Disconnected;
         }
         public ConnectivityType Type { get; }
-        public bool IsAvailable => true;
+        public bool IsAvailable => state == State.Connected;
         public State GetState() => state;
     }
 
