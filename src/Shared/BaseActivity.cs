@@ -66,6 +66,7 @@ namespace Shared
         /// </summary>
         Action<bool> imageAction, cameraAction, readPhoneStateAction, readWriteContactAction, audioRecordAction;
         LocationManager locationManager;
+        bool initImagesStarted;
 
 
         #endregion
@@ -125,12 +126,13 @@ namespace Shared
                 // Runs before location setup, so the hook sees the activity before any GPS prompt
                 // or location callback.
                 BaseActivity.OnCreateActoin?.Invoke(this, this.Application);
-                // Every step sits in a catch-all, so a failure silently leaves the remaining setup
-                // undone.
+                // Every step sits in a catch-all, so a failure is written out and leaves the
+                // remaining setup undone.
                 if (IsEnnableGPS) initLocation();
             }
-            catch
+            catch (Exception ex)
             {
+                System.Console.WriteLine(ex);
             }
         }
         #endregion
@@ -460,11 +462,12 @@ namespace Shared
             base.OnActivityResult(requestCode, resultCode, data);
             if (requestCode == (int)RequestCode.ActionLocationSourceSettings)
             {
-                // Updates start again only if the settings screen returned Ok.
-                if (resultCode == Result.Ok)
+                // The settings screen returns Canceled even when GPS was switched on there, so the
+                // provider is checked; initLocation asks for the permission before the updates.
+                if (locationManager.IsProviderEnabled(LocationManager.GpsProvider))
                 {
                     // 设置完成后返回到原来的界面
-                    locationManager.RequestLocationUpdates(LocationManager.GpsProvider, 10000, 1, this);
+                    initLocation();
                 }
             }
 
@@ -482,9 +485,10 @@ namespace Shared
         {
             base.OnWindowFocusChanged(hasFocus);
             // Runs only once per process: RootFrameLayout stays null until the asset copy has
-            // finished.
-            if (hasFocus && Shared.Application.RootFrameLayout == null)
+            // finished, and the flag keeps a focus regained meanwhile from starting a second copy.
+            if (hasFocus && Shared.Application.RootFrameLayout == null && !initImagesStarted)
             {
+                initImagesStarted = true;
                 initImages(() =>
                 {
                     // initImages calls back on a worker thread, so the UI work is posted to the
@@ -535,8 +539,8 @@ namespace Shared
                 return true;
             }
 
-            // Every key press is reported as handled, so no other key gets default handling here.
-            return true;
+            // Other keys, such as the volume keys, keep their default handling.
+            return base.OnKeyDown(keyCode, e);
         }
 
         protected override void OnDestroy()
@@ -591,12 +595,14 @@ namespace Shared
                         if (path != "")
                         {
                             str = Assets.Open(path + "/" + name);
-                            Shared.IO.FileUtils.WriteFileByInputStream(path + "/" + name, str);
+                            if (!Shared.IO.FileUtils.WriteFileByInputStream(path + "/" + name, str)) throw new IOException("Asset not copied: " + path + "/" + name);
                         }
 
                     }
                     catch
                     {
+                        // A file not copied ends the copy, so the version is not stored.
+                        throw;
                     }
                     finally
                     {
@@ -637,8 +643,9 @@ namespace Shared
                     spEdit.Commit();
 
                 }
-                catch
+                catch (Exception ex)
                 {
+                    System.Console.WriteLine(ex);
                 }
                 finally
                 {

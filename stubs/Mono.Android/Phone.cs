@@ -141,10 +141,11 @@ namespace StandIn
                 assembly.GetType("Java.Interop.__TypeRegistrations")?.GetMethod("RegisterPackages", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(null, null);
         }
 
-        /// <summary>A key press: down, then up, through the activity's DispatchKeyEvent.</summary>
+        /// <summary>A key press: down, then up, through the activity's DispatchKeyEvent; a volume-up key that the activity leaves unhandled raises the music volume, as the system does.</summary>
         public static void PressKey(Activity activity, Keycode keyCode)
         {
-            activity.DispatchKeyEvent(new KeyEvent(KeyEventActions.Down, keyCode));
+            if (!activity.DispatchKeyEvent(new KeyEvent(KeyEventActions.Down, keyCode)) && keyCode == Keycode.VolumeUp)
+                SetMusicVolume(Math.Min(MusicVolume + 1, MaxMusicVolume));
             activity.DispatchKeyEvent(new KeyEvent(KeyEventActions.Up, keyCode));
         }
 

@@ -60,7 +60,7 @@ namespace Android.Views
     [Flags]
     public enum GravityFlags { NoGravity = 0, CenterHorizontal = 1, Left = 3, Right = 5, CenterVertical = 16, Center = 17, Top = 48, Bottom = 80 }
 
-    public enum Keycode { Back = 4 }
+    public enum Keycode { Back = 4, VolumeUp = 24 }
 
     public enum KeyEventActions { Down = 0, Up = 1 }
 

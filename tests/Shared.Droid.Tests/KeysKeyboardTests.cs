@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Android.Views;
 using Android.Widget;
 using Shared;
@@ -35,6 +36,18 @@ namespace Shared.Droid.Tests
             Phone.PressKey(Activity, Keycode.Back);
             Assert.True(Phone.InForeground);
             Assert.Equal(3, backs);
+        }
+
+        [Fact]
+        public void OtherKeysKeepTheirDefaultHandling()
+        {
+            var volumes = new List<int>();
+            Launch();
+            com.renveto.on.Volume.VolumeChange = volumes.Add;
+            Phone.PressKey(Activity, Keycode.VolumeUp);
+            Phone.RunUntilIdle();
+            Assert.Equal(6, Phone.MusicVolume);
+            Assert.Equal(new[] { 40 }, volumes);
         }
 
         [Fact]

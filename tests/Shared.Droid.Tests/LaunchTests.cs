@@ -64,6 +64,20 @@ namespace Shared.Droid.Tests
         }
 
         [Fact]
+        public void FocusRegainedDuringTheCopyBuildsTheUIOnce()
+        {
+            int refreshes = 0;
+            BaseActivity.RefreshUIAction = activity => refreshes++;
+            Activity = Phone.Launch<BaseActivity>();
+            Activity.OnWindowFocusChanged(true);
+            // A permission or GPS dialog takes the focus and gives it back before the copy has ended.
+            Activity.OnWindowFocusChanged(false);
+            Activity.OnWindowFocusChanged(true);
+            Assert.True(Phone.RunUntil(() => refreshes > 0));
+            Assert.False(Phone.RunUntil(() => refreshes > 1, 300));
+        }
+
+        [Fact]
         public void CreateSizesTheRootFrameAndRunsTheHooksInOrder()
         {
             var calls = new List<string>();

@@ -75,21 +75,25 @@ namespace Shared.Droid.Tests
         }
 
         [Theory]
-        [InlineData("en", "Please open GPS...", Result.Ok, 1)]
-        [InlineData("zh", "请打开GPS...", Result.Canceled, 0)]
-        public void GpsOffOpensTheLocationSettings(string language, string toast, Result back, int fixCount)
+        [InlineData("en", "Please open GPS...", true, 1)]
+        [InlineData("zh", "请打开GPS...", false, 0)]
+        public void GpsOffOpensTheLocationSettings(string language, string toast, bool switchedOn, int fixCount)
         {
             var fixes = new List<(double, double)>();
             Shared.Application.LocationAction = (longitude, latitude) => fixes.Add((longitude, latitude));
             Phone.Language = language;
             Phone.GpsEnabled = false;
+            Phone.PermissionAnswers[Permission.AccessFineLocation] = true;
             Launch();
             Assert.Equal(new[] { toast }, Phone.Toasts);
             Assert.Equal(Android.Provider.Settings.ActionLocationSourceSettings, Assert.Single(Phone.StartedActivities).Action);
 
-            Phone.GpsEnabled = true;
-            Phone.ReturnFromActivity(Activity, back);
+            // The location settings screen comes back Canceled, whether or not GPS was switched on there.
+            Phone.GpsEnabled = switchedOn;
+            Phone.ReturnFromActivity(Activity, Result.Canceled);
             Phone.RunUntilIdle();
+            Assert.Equal(switchedOn, Phone.Granted.Contains(Permission.AccessFineLocation));
+            Assert.Single(Phone.StartedActivities);
             Phone.GiveLocation(121.47, 31.23);
             Phone.RunUntilIdle();
             Assert.Equal(fixCount, fixes.Count);

@@ -57,7 +57,7 @@ namespace Shared.IO
             if (fileName == null || (fileName = fileName.Trim()) == "") return false;
             try
             {
-                FileStream fileStream = new FileStream(Path.Combine(RootPath, fileName), FileMode.Create, FileAccess.Write);
+                using FileStream fileStream = new FileStream(Path.Combine(RootPath, fileName), FileMode.Create, FileAccess.Write);
                 byte[] buffer = new byte[1024 * 4];
                 int bufferSize = 0;
                 // Copies in 4 KiB chunks until Read returns 0, which marks the end of the stream.
