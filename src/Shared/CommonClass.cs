@@ -53,9 +53,9 @@ namespace Shared
                         Size = musicCursor.GetString(musicCursor.GetColumnIndex("_size"))?.Trim('<').Trim('>').Replace("&", ""),
                         Duration = musicCursor.GetString(musicCursor.GetColumnIndex("duration"))?.Trim('<').Trim('>').Replace("&", ""),
                     };
-                    MusicInfoList.Add(musicInfo);
+                    lock (musicInfoList) musicInfoList.Add(musicInfo);
                     // Stops after 500 tracks; callers may read the list while it is still filling.
-                    if (MusicInfoList.Count >= 500) break;
+                    if (musicInfoList.Count >= 500) break;
                     musicCursor.MoveToNext();
                 }
                 musicCursor.Close();
@@ -63,13 +63,14 @@ namespace Shared
         }
 
         /// <summary>
-        /// The same live list is returned to every caller; it is not a copy.
+        /// Each caller gets a copy of the tracks read so far, which it may enumerate while the
+        /// list goes on filling.
         /// </summary>
         public static List<MusicInfo> MusicInfoList
         {
             get
             {
-                return musicInfoList;
+                lock (musicInfoList) return new List<MusicInfo>(musicInfoList);
             }
         }
 

@@ -93,6 +93,7 @@ namespace Java.IO
             int count = stream.Read(buffer, 0, buffer.Length);
             return count == 0 ? -1 : count;
         }
+        public void Close() => stream.Close();
     }
 
     public class BufferedOutputStream : Java.Lang.Object
@@ -141,6 +142,13 @@ namespace Java.Net
             stream.Dispose();
             socket.Close();
         }
+    }
+
+    public static class URLConnection
+    {
+        /// <summary>The MIME type of a file name's extension, or null when it is not known.</summary>
+        public static string GuessContentTypeFromName(string fname) =>
+            new Microsoft.AspNetCore.StaticFiles.FileExtensionContentTypeProvider().TryGetContentType(fname, out var type) ? type : null;
     }
 
     public static class URLDecoder

@@ -57,6 +57,7 @@ namespace Shared.Droid.Tests
             var answer = Get("GET /" + track.ID + " HTTP/1.1");
             Assert.StartsWith("HTTP/1.1 200 OK", answer);
             Assert.Contains("Content-Length: 24", answer);
+            Assert.Contains("Content-Type: audio/mpeg", answer);
             Assert.EndsWith("ID3 second track, longer", answer);
         }
 

@@ -125,6 +125,7 @@ namespace Shared.Other
             catch (System.Exception e)
             {
                 isRunning = false;
+                Log.Verbose("ERROR", e.Message);
             }
         }
 

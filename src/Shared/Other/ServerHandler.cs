@@ -69,6 +69,7 @@ namespace Shared.Other
                 catch (System.Exception e0)
                 {
                 }
+                return;
             }
 
             // Matches() must cover the whole path, and ".+" needs at least one character. So a
@@ -140,7 +141,7 @@ namespace Shared.Other
             
             // Both header placeholders must be replaced before sending, or the literal "%code%" or
             // "%length%" goes out on the wire.
-            header=header.Replace("%code%", "200 ok").Replace("%length%", text.Length+"");
+            header=header.Replace("%code%", "200 ok").Replace("%length%", Encoding.UTF8.GetByteCount(text)+"");
             
             // we connected- so reply
             try
@@ -163,6 +164,8 @@ namespace Shared.Other
             }
             catch (System.Exception e)
             {
+                com.renveto.on.Server.remove(toClient);
+                toClient.Close();
             }
 
         }
@@ -220,7 +223,7 @@ namespace Shared.Other
                 dokument = resolveInDocumentRoot(dokument);
             Log.Debug("Webserver", "Got " + dokument);
 
-            dokument = dokument.Replace("/+", "/");
+            dokument = System.Text.RegularExpressions.Regex.Replace(dokument, "/+", "/");
 
             // A path ending in "/" names a directory and gets the 404 page instead.
             if(dokument.Substring(dokument.Length - 1) == "/" )
@@ -236,7 +239,7 @@ namespace Shared.Other
                 if(!file1.Exists()) {
                     head=getHeaderBase();
                     head=head.Replace("%code%", "404 File not found");
-                    dokument="404.html";
+                    dokument=documentRoot + "404.html";
                 }
 
             }
@@ -244,9 +247,11 @@ namespace Shared.Other
             {
             }
 
-            // Only the document root's 403 page keeps the 403 status. Any other document found on
-            // disk is sent as 200 OK.
-            if (dokument != (documentRoot + "403.html"))
+            // Only the document root's 403 and 404 pages keep their status. Any other document
+            // found on disk is sent as 200 OK.
+            if (dokument == (documentRoot + "404.html"))
+                head = getHeaderBase().Replace("%code%", "404 File not found");
+            else if (dokument != (documentRoot + "403.html"))
                 head = getHeaderBase().Replace("%code%", "200 OK");
 
 
@@ -271,8 +276,11 @@ namespace Shared.Other
                     while( (len=ins.Read(rByte))!=-1)
                         byteArray.Write(rByte, 0, len);
                     byteArray.Flush();
+                    ins.Close();
 
                     head=head.Replace("%length%", byteArray.Size()+"");
+                    // A track is labelled by its file's type, e.g. audio/mpeg for an .mp3.
+                    if (mapped) head = head.Replace("text/html; charset=iso-8859-1", URLConnection.GuessContentTypeFromName(dokument) ?? "application/octet-stream");
                     outStream.Write(   Encoding.UTF8.GetBytes(head)   );
                     outStream.Write(byteArray.ToByteArray());
 
@@ -301,6 +309,8 @@ namespace Shared.Other
             }
             catch (System.Exception e)
             {
+                com.renveto.on.Server.remove(toClient);
+                toClient.Close();
             }
         }
 
