@@ -355,7 +355,7 @@ public class ViewFlow : FrameLayout
 
     private void snapToScreen(int whichScreen, bool isDelay=true)
     {
-        // Only the sign matters: postViewSwitched moves position by one step in that direction.
+        // postViewSwitched moves position by this many pages.
         mLastScrollDirection = whichScreen - mCurrentScreen;
         // Ignored while a snap is still animating.
         if (!scroller.IsFinished)
@@ -444,8 +444,8 @@ public class ViewFlow : FrameLayout
     }
 
     /// <summary>
-    /// Direction 0 reports nothing. Otherwise position moves by one, clamped to the ends, and
-    /// scroll and mCurrentScreen are realigned to it.
+    /// Direction 0 reports nothing. Otherwise position moves by direction pages, clamped to the
+    /// ends, and scroll and mCurrentScreen are realigned to it.
     /// </summary>
     private void postViewSwitched(int direction)
     {
@@ -454,12 +454,12 @@ public class ViewFlow : FrameLayout
         int lastPosition = position;
         if (direction > 0)
         {
-            position = position + 1;
+            position = position + direction;
             position = Math.Min(position, ChildCount - 1);
         }
         else
         {
-            position = position - 1;
+            position = position + direction;
             position = Math.Max(position, 0);
         }
         setVisibleView(position, true);

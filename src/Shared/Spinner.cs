@@ -66,13 +66,14 @@ namespace Shared
                     button.Click += (sender1, e1) =>
                     {
                         ((Android.Views.ViewGroup)tempScrolView.Parent).RemoveView(tempScrolView);
-                        // The label is updated only when a SelectedItemChanged handler is
-                        // attached. currentRow is never changed by a tap.
+                        // A tap selects the row and shows its text, with or without a
+                        // SelectedItemChanged handler.
+                        currentRow = (int)button.Tag;
                         if (SelectedItemChanged != null)
                         {
                             SelectedItemChanged(this, (int)button.Tag);
-                            Text = AdapterStr[(int)button.Tag];
                         }
+                        Text = AdapterStr[(int)button.Tag];
 
                     };
                     frameLayout.AddView(button, new Android.Views.ViewGroup.LayoutParams(frameLayout.LayoutParameters.Width, DensityUtil.Dip2Px(height)));

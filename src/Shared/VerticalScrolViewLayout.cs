@@ -147,9 +147,8 @@ namespace Shared
                         }
                         var leftSpace = childHeight - ScrollY; //判断是否已经到底了
                         // An upward drag at the bottom also goes to the parent. "At the bottom"
-                        // means the content that remains equals the visible height, and the
-                        // comparison is exact.
-                        if (dy < 0 && leftSpace == Height)
+                        // means the content that remains fits in the visible height.
+                        if (dy < 0 && leftSpace <= Height)
                         {
                             Parent?.RequestDisallowInterceptTouchEvent(false);
                             return false;

@@ -98,6 +98,7 @@ namespace Shared.Droid.Tests
             TapOn(buttons[1]);
             Assert.Equal(new[] { 1 }, picks);
             Assert.Equal("B", spinner.Text);
+            Assert.Equal(1, spinner.CurrentRow);
             Assert.Equal(1, root.ChildCount);
 
             Tap(root, 150, 140);
@@ -111,6 +112,12 @@ namespace Shared.Droid.Tests
             Assert.Equal("C", spinner.Text);
             spinner.Refresh();
             Assert.Equal("A", spinner.Text);
+
+            spinner.SelectedItemChanged = null;
+            Tap(root, 150, 140);
+            TapOn(Descendants(root.GetChildAt(1)).OfType<Android.Widget.Button>().Last());
+            Assert.Equal("C", spinner.Text);
+            Assert.Equal(2, spinner.CurrentRow);
 
             spinner.AdapterStr = null;
             Tap(root, 150, 140);
@@ -189,6 +196,12 @@ namespace Shared.Droid.Tests
             Phone.RunUntilIdle();
             Assert.Equal(1440, flow.ScrollX);
             Assert.Equal(heard, listener.Switches.Count);
+
+            // A slow drag across two pages snaps two pages on.
+            flow.SetSelection(0);
+            Swipe(root, 700, 200, -500, 200, 40, 100);
+            Assert.Equal(1440, flow.ScrollX);
+            Assert.Equal((flow.GetChildAt(2), 2), listener.Switches.Last());
         }
     }
 }
