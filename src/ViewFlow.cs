@@ -538,7 +538,7 @@ public class ViewFlow : FrameLayout
         base.OnScrollChanged(l, t, oldl, oldt);
         // OnOverScrolled does not exist before API 9, so there the top and bottom state comes from
         // ScrollY.
-        if ((int)Build.VERSION.SdkInt < 9)
+        if (Build.VERSION.SdkInt < BuildVersionCodes.Gingerbread)
         {
             if (ScrollY == 0)
             {

@@ -145,7 +145,7 @@ namespace Shared
             imageAction = action;
             // Below API 23 permissions are granted at install, so the callback runs at once with
             // true.
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 23)
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 if (CheckSelfPermission(Android.Manifest.Permission.WriteExternalStorage) == Permission.Denied ||
                     CheckSelfPermission(Android.Manifest.Permission.ReadExternalStorage) == Permission.Denied)
@@ -168,7 +168,7 @@ namespace Shared
         public void SetCamera(System.Action<bool> action)
         {
             cameraAction = action;
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 23)
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 if (CheckSelfPermission(Android.Manifest.Permission.Camera) == Permission.Denied)
                 {
@@ -190,7 +190,7 @@ namespace Shared
         public void SetPhoneState(System.Action<bool> action)
         {
             readPhoneStateAction = action;
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 23)
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 // The request goes out if any one permission is denied, but only the
                 // ReadPhoneState answer reaches the callback.
@@ -225,7 +225,7 @@ namespace Shared
         public void ReadWriteContact(System.Action<bool> action)
         {
             readWriteContactAction = action;
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 23)
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 // Only the ReadContacts result decides the callback, even though three permissions
                 // are requested.
@@ -252,7 +252,7 @@ namespace Shared
         public void AudioRecord(System.Action<bool> action)
         {
             audioRecordAction = action;
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 23)
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 if (CheckSelfPermission(Android.Manifest.Permission.RecordAudio) == Permission.Denied)
                 {
@@ -290,7 +290,7 @@ namespace Shared
                 StartActivityForResult(intent, (int)RequestCode.ActionLocationSourceSettings);
                 return;
             }
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 23)
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 if (CheckSelfPermission(Android.Manifest.Permission.AccessFineLocation) == Permission.Denied ||
                 CheckSelfPermission(Android.Manifest.Permission.AccessCoarseLocation) == Permission.Denied)

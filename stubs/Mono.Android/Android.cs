@@ -395,7 +395,7 @@ namespace Android.App
 
 namespace Android.OS
 {
-    public enum BuildVersionCodes { }
+    public enum BuildVersionCodes { Gingerbread = 9, M = 23 }
 
     public static class Build
     {
