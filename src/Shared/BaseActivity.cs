@@ -344,18 +344,18 @@ namespace Shared
             {
                 AudioManager audioManager = (AudioManager)GetSystemService(Context.AudioService);
                 // Volume is scaled to 0..100, e.g. level 7 of max 15 gives 7*100/15 = 46.
-                var volume = (int)((float)audioManager.GetStreamVolume(Android.Media.Stream.Music) * 100 / (float)audioManager.GetStreamMaxVolume(Android.Media.Stream.Music));
+                var volume = (int)((float)audioManager.GetStreamVolume(Android.Media.Stream.Music) * 100 / audioManager.GetStreamMaxVolume(Android.Media.Stream.Music));
                 if (com.renveto.on.Volume.VolumeChange != null && beforeValue != volume)
                 {
                     // Reports the volume from before the call, not the current one, and only when
                     // the two differ.
-                    com.renveto.on.Volume.VolumeChange((int)beforeValue);
+                    com.renveto.on.Volume.VolumeChange(beforeValue);
                 }
             };
             MyBroadcastReceive.ActioRinging = () =>
             {
                 AudioManager audioManager = (AudioManager)GetSystemService(Context.AudioService);
-                beforeValue = (int)((float)audioManager.GetStreamVolume(Android.Media.Stream.Music) * 100 / (float)audioManager.GetStreamMaxVolume(Android.Media.Stream.Music));
+                beforeValue = (int)((float)audioManager.GetStreamVolume(Android.Media.Stream.Music) * 100 / audioManager.GetStreamMaxVolume(Android.Media.Stream.Music));
             };
         }
 
@@ -742,7 +742,7 @@ namespace Shared
             if (MyBroadcastReceive.IsCalling) { return; }
 
             AudioManager audioManager = (AudioManager)context.GetSystemService(Context.AudioService);
-            float volume = ((float)audioManager.GetStreamVolume(Android.Media.Stream.Music) * 100 / (float)audioManager.GetStreamMaxVolume(Android.Media.Stream.Music));
+            float volume = ((float)audioManager.GetStreamVolume(Android.Media.Stream.Music) * 100 / audioManager.GetStreamMaxVolume(Android.Media.Stream.Music));
 
             if (com.renveto.on.Volume.VolumeChange != null)
             {

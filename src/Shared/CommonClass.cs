@@ -136,8 +136,7 @@ namespace Shared
             {
                 for (int i = 0; i < pinfo.Count; i++)
                 {
-                    string pn = pinfo[i].PackageName;
-                    pName.Add(pn);
+                    pName.Add(pinfo[i].PackageName);
                 }
             }
             // A null or unknown package name gives false.

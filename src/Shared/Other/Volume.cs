@@ -20,7 +20,7 @@ namespace com.renveto.on
                 return;
             }
             Android.Media.AudioManager audioManager = (Android.Media.AudioManager)Shared.Application.Activity.GetSystemService(Context.AudioService);
-            VolumeChange((int)((float)audioManager.GetStreamVolume(Android.Media.Stream.Music) * 100 / (float)audioManager.GetStreamMaxVolume(Android.Media.Stream.Music)));
+            VolumeChange((int)((float)audioManager.GetStreamVolume(Android.Media.Stream.Music) * 100 / audioManager.GetStreamMaxVolume(Android.Media.Stream.Music)));
         }
     }
 }
