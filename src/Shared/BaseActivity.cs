@@ -582,10 +582,10 @@ namespace Shared
             string[] names = Assets.List(path);//获取文件夹下1级文件名称
             foreach (string name in names)
             {
-                string name2 = name.ToLower();
-                if (name2 == "license" || name2 == "images" || name2 == "webkit" || name.EndsWith(".zip")) continue;
+                string lowerName = name.ToLower();
+                if (lowerName == "license" || lowerName == "images" || lowerName == "webkit" || name.EndsWith(".zip")) continue;
                 // Any name without these extensions is treated as a folder and recursed into.
-                if (name2.EndsWith(".txt") || name2.EndsWith(".png") || name2.EndsWith(".jpg"))
+                if (lowerName.EndsWith(".txt") || lowerName.EndsWith(".png") || lowerName.EndsWith(".jpg"))
                 {
                     System.IO.Stream str = null;
                     try

@@ -78,11 +78,11 @@ namespace Shared
             else
             {
                 androidRowLayout.isShowLeft = true;
-                FrameLayout.LayoutParams params1 = (FrameLayout.LayoutParams)androidRowLayout.LayoutParameters;
+                FrameLayout.LayoutParams layoutParams = (FrameLayout.LayoutParams)androidRowLayout.LayoutParameters;
                 // A positive margin slides the row right by the strip's width, which uncovers the
                 // left strip at the origin.
-                params1.LeftMargin = leftLinarLayout.LayoutParameters.Width;
-                androidRowLayout.LayoutParameters = params1;
+                layoutParams.LeftMargin = leftLinarLayout.LayoutParameters.Width;
+                androidRowLayout.LayoutParameters = layoutParams;
                 leftLinarLayout.Alpha = 1;
                 if (leftLinarLayout.Animation == null)
                 {
@@ -99,9 +99,9 @@ namespace Shared
         private void hideLeftMenu()
         {
             androidRowLayout.isShowLeft = false;
-            FrameLayout.LayoutParams params1 = (FrameLayout.LayoutParams)androidRowLayout.LayoutParameters;
-            params1.LeftMargin = 0;
-            androidRowLayout.LayoutParameters = params1;
+            FrameLayout.LayoutParams layoutParams = (FrameLayout.LayoutParams)androidRowLayout.LayoutParameters;
+            layoutParams.LeftMargin = 0;
+            androidRowLayout.LayoutParameters = layoutParams;
             leftLinarLayout.Alpha = 0;
 
         }
@@ -119,11 +119,11 @@ namespace Shared
             else
             {
                 androidRowLayout.isShowRight = true;
-                FrameLayout.LayoutParams params1 = (FrameLayout.LayoutParams)androidRowLayout.LayoutParameters;
+                FrameLayout.LayoutParams layoutParams = (FrameLayout.LayoutParams)androidRowLayout.LayoutParameters;
                 // A negative margin slides the row left by the strip's width, which uncovers the
                 // right strip.
-                params1.LeftMargin = -rightLinarLayout.LayoutParameters.Width;
-                androidRowLayout.LayoutParameters = params1;
+                layoutParams.LeftMargin = -rightLinarLayout.LayoutParameters.Width;
+                androidRowLayout.LayoutParameters = layoutParams;
                 this.rightLinarLayout.Alpha = 1;
                 if (rightLinarLayout.Animation == null)
                 {
@@ -137,9 +137,9 @@ namespace Shared
         private void hideRightMenu()
         {
             androidRowLayout.isShowRight = false;
-            FrameLayout.LayoutParams params1 = (FrameLayout.LayoutParams)androidRowLayout.LayoutParameters;
-            params1.LeftMargin = 0;
-            androidRowLayout.LayoutParameters = params1;
+            FrameLayout.LayoutParams layoutParams = (FrameLayout.LayoutParams)androidRowLayout.LayoutParameters;
+            layoutParams.LeftMargin = 0;
+            androidRowLayout.LayoutParameters = layoutParams;
             rightLinarLayout.Alpha = 0;
 
         }

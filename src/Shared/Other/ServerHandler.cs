@@ -18,8 +18,8 @@ namespace Shared.Other
     /// </summary>
     class ServerHandler : Java.Lang.Thread
     {
-        BufferedReader in1;
-        PrintWriter out1;
+        BufferedReader reader;
+        PrintWriter writer;
         string documentRoot;
         Context context;
         Socket toClient;
@@ -37,12 +37,12 @@ namespace Shared.Other
             string f="";
             try
             {  
-                in1 = new BufferedReader(new InputStreamReader(   toClient.InputStream));
+                reader = new BufferedReader(new InputStreamReader(   toClient.InputStream));
                 while (true)
                 {
                     // The request head ends at the first blank line, so headers are read only up
                     // to there and any body is left unread.
-                    string line = in1.ReadLine().Trim();
+                    string line = reader.ReadLine().Trim();
                     
                     if (line == "")
                     {
@@ -50,10 +50,10 @@ namespace Shared.Other
                     }
                     if (line.Substring(0, 3) == "GET")
                     {
-                        int _file = line.IndexOf(" HTTP/");
+                        int httpIndex = line.IndexOf(" HTTP/");
                         // Index 5 skips the "GET /" prefix. For example, "GET /a.mp3 HTTP/1.1"
                         // gives "a.mp3", and "GET / HTTP/1.1" gives "".
-                        f = line.Substring(5, _file-5);
+                        f = line.Substring(5, httpIndex-5);
                         
                      }
                 }
@@ -146,14 +146,14 @@ namespace Shared.Other
             // we connected- so reply
             try
             {
-                out1=new PrintWriter(   toClient.OutputStream ,true);
+                writer=new PrintWriter(   toClient.OutputStream ,true);
 
 
 
-                out1.Print(header);
-                out1.Print(text);
+                writer.Print(header);
+                writer.Print(text);
 
-                out1.Flush();
+                writer.Flush();
 
 
 
@@ -235,8 +235,8 @@ namespace Shared.Other
 
             try
             {
-                Java.IO.File file1=new Java.IO.File(dokument);
-                if(!file1.Exists()) {
+                Java.IO.File file=new Java.IO.File(dokument);
+                if(!file.Exists()) {
                     head=getHeaderBase();
                     head=head.Replace("%code%", "404 File not found");
                     dokument=documentRoot + "404.html";
@@ -293,15 +293,15 @@ namespace Shared.Other
                     head=head.Replace("%length%", ("404 - File not Found".Length+""));
 
                     // we connected- so reply
-                    out1=new PrintWriter(   toClient.OutputStream ,true);
+                    writer=new PrintWriter(   toClient.OutputStream ,true);
 
 
 
-                    out1.Print(head);
-                    out1.Print("404 - File not Found");
+                    writer.Print(head);
+                    writer.Print("404 - File not Found");
 
 
-                    out1.Flush();
+                    writer.Flush();
                 }
 
                 com.renveto.on.Server.remove(toClient);
