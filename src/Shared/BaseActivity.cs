@@ -595,14 +595,10 @@ namespace Shared
                         if (path != "")
                         {
                             str = Assets.Open(path + "/" + name);
+                            // A file not copied ends the copy, so the version is not stored.
                             if (!Shared.IO.FileUtils.WriteFileByInputStream(path + "/" + name, str)) throw new IOException("Asset not copied: " + path + "/" + name);
                         }
 
-                    }
-                    catch
-                    {
-                        // A file not copied ends the copy, so the version is not stored.
-                        throw;
                     }
                     finally
                     {
